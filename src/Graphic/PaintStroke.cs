@@ -664,4 +664,36 @@ namespace CymeLor.Graphic {
             } else { return new GraphicsPath(); }
         }
     }
+
+    /// <summary>
+    /// "stroke: Text, font name, font size" draws the stroke's text inside the rectangle of its
+    /// two points.
+    /// </summary>
+    sealed class TextStroke : PaintStroke {
+        public string FontName;
+        public StrokeNumber FontSize;
+
+        public TextStroke(string[] strokeValues) : base(strokeValues) {
+            FontName = strokeValues.Length > 1 ? strokeValues[1] : FontFamily.GenericSansSerif.Name;
+            FontSize = StrokeNumber.Parse(strokeValues.Length > 2 ? strokeValues[2] : ".1");
+        }
+
+        protected override GraphicsPath ComputePath(Painter painter) {
+            return PathCreator.CreateTextPath(painter, Text, FontName, FontSize, Points);
+        }
+    }
+
+    /// <summary>
+    /// "stroke: Image, file" draws the image file inside the rectangle of its two points; without
+    /// a file only the pen and brush draw the rectangle.
+    /// </summary>
+    sealed class ImageStroke : PaintStroke {
+        public ImageStroke(string[] strokeValues) : base(strokeValues) {
+            if (strokeValues.Length > 1) Image = Image.FromFile(strokeValues[1]);
+        }
+
+        protected override GraphicsPath ComputePath(Painter painter) {
+            return PathCreator.CreateRectanglePath(painter, Points);
+        }
+    }
 }
