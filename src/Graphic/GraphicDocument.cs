@@ -87,26 +87,19 @@ namespace CymeLor.Graphic
         #region Bounds management
 
         /// <summary>
-        /// Reads the cached _layers directly rather than Layers, so a pending refresh is not
-        /// applied here.
+        /// Returns the smallest rectangle holding the items of every layer; empty layers are
+        /// skipped wherever they stand.
         /// </summary>
         public Rectangle GetBounds()
         {
-            if (_layers.Count > 0)
+            Rectangle bounds = Rectangle.Empty;
+            for (int i = 0; i < Layers.Count; i++)
             {
-                // The first layer is taken even when empty, so an empty first layer gives
-                // Rectangle.Empty, which Union then stretches to include the origin.
-                Rectangle bounds = GetItemsBounds(_layers[0].GraphicItems);
-                for (int i = 1; i < _layers.Count; i++)
-                {
-                    GraphicItemCollection items = _layers[i].GraphicItems;
-                    if (items.Count > 0)
-                        bounds = Rectangle.Union(bounds, GetItemsBounds(items));
-                }
-                return bounds;
+                GraphicItemCollection items = Layers[i].GraphicItems;
+                if (items.Count > 0)
+                    bounds = bounds.IsEmpty ? GetItemsBounds(items) : Rectangle.Union(bounds, GetItemsBounds(items));
             }
-            else
-                return Rectangle.Empty;
+            return bounds;
         }
 
         /// <summary>
@@ -135,7 +128,7 @@ namespace CymeLor.Graphic
         #endregion
 
         /// <summary>
-        /// Renders visible items of every layer onto a white bitmap sized to GetBounds; a null
+        /// Renders visible items of every layer onto a BackColor bitmap sized to GetBounds; a null
         /// format saves as BMP.
         /// </summary>
         public void SaveImage(string fileName, ImageFormat format)
@@ -146,7 +139,7 @@ namespace CymeLor.Graphic
             // Bitmap throws when the width or height is zero, so an empty drawing cannot be saved.
             Bitmap bmp = new Bitmap(bounds.Width, bounds.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             Graphics g = Graphics.FromImage(bmp);
-            SolidBrush back = new SolidBrush(Color.White);
+            SolidBrush back = new SolidBrush(BackColor);
             g.FillRectangle(back, 0, 0, bounds.Width, bounds.Height);
             // Shifts drawing so the bounds' top-left lands at pixel (0,0); bounds at (-10,5) move
             // items 10 right and 5 up.
@@ -206,7 +199,7 @@ namespace CymeLor.Graphic
                 _layerIndex++;
                 e.Group.Name = "Layer #" + _layerIndex;
             }
-            NotifyPropertyChanged(e.Item);
+            NotifyPropertyChanged(e.Group);
         }
 
         protected override void OnGroupRemoved(CymeLor.Documents.DocumentActionEventArgs e)
@@ -217,7 +210,7 @@ namespace CymeLor.Graphic
             EnsureDefaultLayer();
             _refreshLayersCache = true;
 
-            NotifyPropertyChanged(e.Item);
+            NotifyPropertyChanged(e.Group);
         }
 
         protected override void OnLibraryLoaded(CymeLor.Documents.LoadLibraryEventArgs e)

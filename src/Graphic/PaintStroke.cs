@@ -245,14 +245,13 @@ namespace CymeLor.Graphic {
         }
 
         /// <summary>
-        /// The drawing order is outline, then fill, then image, so a fill drawn later covers the
-        /// inner half of the pen.
+        /// The drawing order is fill, then outline, then image, so the whole pen stays visible.
         /// </summary>
         public void Paint(Graphics g, Painter painter) {
             if (Path != null) {
                 PrepareGraphics(g, painter);
-                if (Pen != null) g.DrawPath(Pen, Path);
                 if (Brush != null) g.FillPath(Brush, Path);
+                if (Pen != null) g.DrawPath(Pen, Path);
                 if (Image != null) {
                     g.DrawImage(Image, Path.GetBounds());
                 }

@@ -70,8 +70,7 @@ namespace CymeLor.Graphic
         }
 
         /// <summary>
-        /// Existing strokes are disposed before parsing; a null text disposes them but leaves them
-        /// in the list.
+        /// Existing strokes are disposed and removed before parsing, whatever the text.
         /// </summary>
         public void Parse(string text)
         {
@@ -80,10 +79,10 @@ namespace CymeLor.Graphic
                 PaintStroke s2 = s;
                 s2.Dispose();
             }
+            _strokes.Clear();
             if (text != null)
             {
                 text = ClearString(text);
-                _strokes.Clear();
                 char[] lineFeeds = new char[] { '\n', '\r' };
                 CymeLor.Documents.Parser p = new CymeLor.Documents.Parser(text);
                 ItemProps.Clear();
