@@ -44,10 +44,9 @@ namespace CymeLor.Tests
                 Assert.Equal(Color.Black.ToArgb(), Drawing.Argb(image, 30, 70));
                 Assert.Equal(white, Drawing.Argb(image, 30, 80));
                 int dark = 0;
-                for (int x = 0; x < 200; x++)
-                    for (int y = 0; y < 200; y++)
-                        if (image.GetPixel(x, y).R < 128 && image.GetPixel(x, y).B < 128 && image.GetPixel(x, y).G < 128)
-                            if (x >= 60 && x < 100 && y >= 60 && y < 100) dark++;
+                for (int x = 60; x < 100; x++)
+                    for (int y = 60; y < 100; y++)
+                        if (image.GetPixel(x, y).GetBrightness() < 0.5f) dark++;
                 Assert.True(dark > 50);
                 Assert.Equal(Color.Lime.ToArgb(), Drawing.Argb(image, 130, 80));
                 Assert.Equal(Color.Purple.ToArgb(), Drawing.Argb(image, 130, 130));
