@@ -140,25 +140,31 @@ namespace CymeLor.Graphic
             Bitmap bmp = new Bitmap(bounds.Width, bounds.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
             Graphics g = Graphics.FromImage(bmp);
             SolidBrush back = new SolidBrush(BackColor);
-            g.FillRectangle(back, 0, 0, bounds.Width, bounds.Height);
-            // Shifts drawing so the bounds' top-left lands at pixel (0,0); bounds at (-10,5) move
-            // items 10 right and 5 up.
-            g.TranslateTransform(-bounds.X, -bounds.Y);
-
-            foreach (GraphicLayer layer in doc.Layers)
+            try
             {
-                foreach (GraphicItem item in layer.GraphicItems)
+                g.FillRectangle(back, 0, 0, bounds.Width, bounds.Height);
+                // Shifts drawing so the bounds' top-left lands at pixel (0,0); bounds at (-10,5) move
+                // items 10 right and 5 up.
+                g.TranslateTransform(-bounds.X, -bounds.Y);
+
+                foreach (GraphicLayer layer in doc.Layers)
                 {
-                    if (item.Visible)
+                    foreach (GraphicItem item in layer.GraphicItems)
                     {
-                        item.Painter.PaintItem(g);
+                        if (item.Visible)
+                        {
+                            item.Painter.PaintItem(g);
+                        }
                     }
                 }
+                bmp.Save(fileName, format ?? ImageFormat.Bmp);
             }
-            bmp.Save(fileName, format ?? ImageFormat.Bmp);
-            back.Dispose();
-            bmp.Dispose();
-            g.Dispose();
+            finally
+            {
+                back.Dispose();
+                bmp.Dispose();
+                g.Dispose();
+            }
         }
 
         #region Document events

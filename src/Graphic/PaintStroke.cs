@@ -81,6 +81,7 @@ namespace CymeLor.Graphic {
         /// makes newLast 0, so that colour sits at 1 and 0 is never set.
         /// </summary>
         private ColorBlend CreateBlend(Color[] colors) {
+            if (colors.Length == 1) colors = new Color[] { colors[0], colors[0] };
             float[] pos = new float[colors.Length];
 
             int newLast = pos.Length - 1;
@@ -226,14 +227,14 @@ namespace CymeLor.Graphic {
 
         /// <summary>
         /// The order matters: brush parsing reads the freshly computed _path. Old GDI+ objects are
-        /// disposed first to release handles. Any exception is swallowed, which can leave the
-        /// fields disposed but not yet replaced.
+        /// disposed and cleared first to release handles. Any exception is swallowed, which leaves
+        /// what was not yet rebuilt empty, so the stroke is painted without it.
         /// </summary>
         public void UpdateDynamic(Painter painter) {
             try {
-                if (_brush != null) { _brush.Dispose(); }
-                if (_pen != null) { _pen.Dispose(); }
-                if (_path != null) { _path.Dispose(); }
+                if (_brush != null) { _brush.Dispose(); _brush = null; }
+                if (_pen != null) { _pen.Dispose(); _pen = null; }
+                if (_path != null) { _path.Dispose(); _path = null; }
                 _path = ComputePath(painter);
                 _brush = ParseBrush(painter);
                 _pen = ParsePen(painter);
@@ -425,7 +426,7 @@ namespace CymeLor.Graphic {
         /// paired with UnprepareGraphics, which restores and disposes the saved copy.
         /// </summary>
         private void PrepareGraphics(Graphics g, Painter painter) {
-            graphicState = g.Transform.Clone();
+            graphicState = g.Transform;
             if (_antiAlias) g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             else g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
             // Graphics.Transform returns a copy, so it has to be assigned back for the rotation to
@@ -437,7 +438,7 @@ namespace CymeLor.Graphic {
         }
         
         private void UnprepareGraphics(Graphics g) {
-            g.Transform = graphicState.Clone();
+            g.Transform = graphicState;
             graphicState.Dispose();
         }
 

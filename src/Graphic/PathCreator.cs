@@ -168,6 +168,7 @@ namespace CymeLor.Graphic {
                     }
                 }
 
+                fontFamily.Dispose();
                 return path;
             } else return null;
         }

@@ -25,7 +25,9 @@ namespace CymeLor.Tests
                 "stroke: Lines\npen: Black, 4!\npoints: (0.05;0.35) (0.25;0.35)\n" +
                 "stroke: Text, " + FontFamily.GenericSansSerif.Name + ", 40!\nbrush: solid, Black\ntext: H\npoints: (0.3;0.3) (0.5;0.5)\n" +
                 "stroke: Image, " + imageFile + "\npoints: (0.55;0.3) (0.75;0.5)\n" +
-                "stroke: Path\nbrush: solid, Purple\nadd: Lines, (0.55;0.55) (0.75;0.55)\njoin: Lines, (0.75;0.75) (0.55;0.75)\nclose: {}\n";
+                "stroke: Path\nbrush: solid, Purple\nadd: Lines, (0.55;0.55) (0.75;0.55)\njoin: Lines, (0.75;0.75) (0.55;0.75)\nclose: {}\n" +
+                "stroke: Ellipse\nbrush: radial, Green\npoints: (0.8;0.05) (0.95;0.2)\n" +
+                "stroke: Rectangle\nbrush: gradient, Red, Blue, (0.8;0.8) (0.81;0.8)\npoints: (0.8;0.8) (0.95;0.95)\n";
             GraphicDocument document = new GraphicDocument();
             Drawing.AddItem(document, document.Layers[0], new Rectangle(0, 0, 1, 1), "");
             ScriptedItem item = Drawing.AddItem(document, document.Layers[0], new Rectangle(0, 0, 200, 200), script);
@@ -51,6 +53,7 @@ namespace CymeLor.Tests
                 Assert.Equal(Color.Lime.ToArgb(), Drawing.Argb(image, 130, 80));
                 Assert.Equal(Color.Purple.ToArgb(), Drawing.Argb(image, 130, 130));
                 Assert.Equal(white, Drawing.Argb(image, 160, 130));
+                Assert.Equal(Color.Green.ToArgb(), Drawing.Argb(image, 175, 25));
             }
 
             item.Bounds = new Rectangle(100, 50, 200, 200);
@@ -60,6 +63,11 @@ namespace CymeLor.Tests
                 Assert.Equal(Color.Red.ToArgb(), Drawing.Argb(moved, 130, 80));
                 Assert.Equal(Color.White.ToArgb(), Drawing.Argb(moved, 30, 30));
             }
+
+            // Shrunk, the gradient's two points fall together and its brush cannot be made.
+            item.Bounds = new Rectangle(0, 0, 20, 20);
+            using (Bitmap shrunk = Drawing.Export(document))
+                Assert.Equal(new Size(20, 20), shrunk.Size);
         }
 
         [Fact]
