@@ -78,7 +78,7 @@ namespace CymeLor.Graphic {
         /// <summary>
         /// Spreads colours evenly over 0..1 for the interpolation blend. Four colours give the
         /// positions 0, 1/3, 2/3 and 1. pos[0] stays 0 from array initialisation. A single colour
-        /// makes newLast 0, so that colour sits at 1 and 0 is never set.
+        /// is doubled, so it fills from 0 to 1.
         /// </summary>
         private ColorBlend CreateBlend(Color[] colors) {
             if (colors.Length == 1) colors = new Color[] { colors[0], colors[0] };
