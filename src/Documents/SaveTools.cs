@@ -26,7 +26,7 @@ namespace CymeLor.Documents
 		/// Creates the library class called className with the given constructor arguments, or
 		/// returns null when no library has such a class.
 		/// </summary>
-		public static object CreateIstanceWithoutNamespace(string className, object[] args)
+		public static object CreateInstanceWithoutNamespace(string className, object[] args)
 		{
 			Assembly[] libraries;
 			lock (_libraries)
@@ -53,7 +53,7 @@ namespace CymeLor.Documents
 		internal static object CreateObject(XElement element)
 		{
 			string className = (string)element.Attribute("Class");
-			object value = CreateIstanceWithoutNamespace(className, new object[0]);
+			object value = CreateInstanceWithoutNamespace(className, new object[0]);
 			if (value == null) throw new TypeLoadException(string.Format("unknown class '{0}'.", className));
 			ReadProperties(element, value);
 			return value;

@@ -26,10 +26,10 @@ namespace CymeLor.Graphic {
         private StrokePoint[] _points = new StrokePoint[0];
         private Point _rotationCenter = new Point(0, 0);
 
-        private string[] Infos;
+        private string[] _strokeValues;
         #endregion
 
-        private Matrix graphicState;
+        private Matrix _savedTransform;
 
         internal List<StrokeProperty> PenProps = new List<StrokeProperty>();
         internal List<StrokeProperty> BrushProps = new List<StrokeProperty>();
@@ -279,13 +279,13 @@ namespace CymeLor.Graphic {
                 case "Text": stroke = new TextStroke(strokeValues); break;
                 default:
                     object[] param = new object[]{ strokeValues };
-                    stroke = (PaintStroke)SaveTools.CreateIstanceWithoutNamespace(strokeValues[0] + "Stroke", param);
+                    stroke = (PaintStroke)SaveTools.CreateInstanceWithoutNamespace(strokeValues[0] + "Stroke", param);
                     break;
             }
             return stroke;
         }
 
-        private static void AddPtopertyTo(List<StrokeProperty> list, string name, string value) {
+        private static void AddPropertyTo(List<StrokeProperty> list, string name, string value) {
             if(list != null){
                 StrokeProperty prop = new StrokeProperty();
                 prop.Value = value;
@@ -365,7 +365,7 @@ namespace CymeLor.Graphic {
                             parsedChars = parser.CurrentPosition;
                             return null;
                         }
-                        stroke.Infos = tokenValues;
+                        stroke._strokeValues = tokenValues;
                         parent = stroke;
                         props = stroke.StrokeProps;
                         break;
@@ -397,7 +397,7 @@ namespace CymeLor.Graphic {
                         // property is dropped.
                         if (token.StartsWith(".")) {
                             value = GetTokenValue(parser);
-                            AddPtopertyTo(props, token.Substring(1), value);
+                            AddPropertyTo(props, token.Substring(1), value);
                         } else {
                             if (stroke != null) stroke.ParseToken(token, GetTokenValues(parser, ",")); else {
                                 parser.SkipNextBlock(NEW_LINE_CHARS);
@@ -426,7 +426,7 @@ namespace CymeLor.Graphic {
         /// paired with UnprepareGraphics, which restores and disposes the saved copy.
         /// </summary>
         private void PrepareGraphics(Graphics g, Painter painter) {
-            graphicState = g.Transform;
+            _savedTransform = g.Transform;
             if (_antiAlias) g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
             else g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
             // Graphics.Transform returns a copy, so it has to be assigned back for the rotation to
@@ -438,8 +438,8 @@ namespace CymeLor.Graphic {
         }
         
         private void UnprepareGraphics(Graphics g) {
-            g.Transform = graphicState;
-            graphicState.Dispose();
+            g.Transform = _savedTransform;
+            _savedTransform.Dispose();
         }
 
         public virtual void Dispose() {
@@ -536,25 +536,25 @@ namespace CymeLor.Graphic {
         /// </summary>
         protected override GraphicsPath ComputePath(Painter painter) {
             GraphicsPath path = new GraphicsPath();
-            GraphicsPath addilive;
+            GraphicsPath piece;
             for(int i = 0; i < _strokes.Count; i++){
                 PathInfo current = _strokes[i];
                 switch (_strokes[i].PathType) {
-                    case 1: addilive = PathCreator.CreateArcPath(painter, current.Points, current.FloatInfo1, current.FloatInfo2); break;
-                    case 2: addilive = PathCreator.CreateEllipsePath(painter, current.Points); break;
-                    case 3: addilive = PathCreator.CreatePolygonPath(painter, current.Points); break;
-                    case 4: addilive = PathCreator.CreateLinesPath(painter, current.Points); break;
-                    case 5: addilive = PathCreator.CreateCurvesPath(painter, current.Points, current.FloatInfo1); break;
-                    case 6: addilive = PathCreator.CreateRectanglePath(painter, current.Points); break;
-                    case 7: addilive = PathCreator.CreateRoundRectanglePath(painter, current.Points, current.FloatInfo1); break;
-                    default: addilive = null; break;
+                    case 1: piece = PathCreator.CreateArcPath(painter, current.Points, current.FloatInfo1, current.FloatInfo2); break;
+                    case 2: piece = PathCreator.CreateEllipsePath(painter, current.Points); break;
+                    case 3: piece = PathCreator.CreatePolygonPath(painter, current.Points); break;
+                    case 4: piece = PathCreator.CreateLinesPath(painter, current.Points); break;
+                    case 5: piece = PathCreator.CreateCurvesPath(painter, current.Points, current.FloatInfo1); break;
+                    case 6: piece = PathCreator.CreateRectanglePath(painter, current.Points); break;
+                    case 7: piece = PathCreator.CreateRoundRectanglePath(painter, current.Points, current.FloatInfo1); break;
+                    default: piece = null; break;
                 }
-                if (addilive != null) {
-                    path.AddPath(addilive, current.Joined);
+                if (piece != null) {
+                    path.AddPath(piece, current.Joined);
                     // Winding fill keeps overlapping pieces filled instead of cutting holes where
                     // they overlap.
                     path.FillMode = FillMode.Winding;
-                    addilive.Dispose();
+                    piece.Dispose();
                 }
                 if (current.Close) path.CloseFigure();
             }
