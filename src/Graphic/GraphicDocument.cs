@@ -133,11 +133,9 @@ namespace CymeLor.Graphic
         /// </summary>
         public void SaveImage(string fileName, ImageFormat format)
         {
-            GraphicDocument doc = (GraphicDocument)this;
-
-            Rectangle bounds = doc.GetBounds();
+            Rectangle bounds = GetBounds();
             // Bitmap throws when the width or height is zero, so an empty drawing cannot be saved.
-            Bitmap bmp = new Bitmap(bounds.Width, bounds.Height, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
+            Bitmap bmp = new Bitmap(bounds.Width, bounds.Height, PixelFormat.Format32bppArgb);
             Graphics g = Graphics.FromImage(bmp);
             SolidBrush back = new SolidBrush(BackColor);
             try
@@ -147,7 +145,7 @@ namespace CymeLor.Graphic
                 // items 10 right and 5 up.
                 g.TranslateTransform(-bounds.X, -bounds.Y);
 
-                foreach (GraphicLayer layer in doc.Layers)
+                foreach (GraphicLayer layer in Layers)
                 {
                     foreach (GraphicItem item in layer.GraphicItems)
                     {

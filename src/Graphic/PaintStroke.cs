@@ -87,7 +87,7 @@ namespace CymeLor.Graphic {
             int newLast = pos.Length - 1;
             pos[newLast] = 1f;
             for (int i = 1; i < newLast; i++) {
-                pos[i] = (1f / newLast) * (float)i;
+                pos[i] = (1f / newLast) * i;
             }
 
             ColorBlend blend = new ColorBlend();
@@ -102,16 +102,13 @@ namespace CymeLor.Graphic {
         /// The first brush value names the kind, and the rest are colours or points. Any kind that
         /// is not recognised gives no brush.
         /// </summary>
-        protected virtual System.Drawing.Brush ParseBrush(Painter painter) {
+        protected virtual Brush ParseBrush(Painter painter) {
             if (BrushValues != null) {
                 Brush brush = null;
                 switch (BrushValues[0]) {
                     case "solid":
                         if(BrushValues.Length > 1){
-                            Color[] colors = new Color[]{
-                                ColorTranslator.FromHtml(BrushValues[1])
-                            };
-                            brush = new SolidBrush(colors[0]);
+                            brush = new SolidBrush(ColorTranslator.FromHtml(BrushValues[1]));
                         }
                         break;
                     case "gradient":
@@ -120,9 +117,8 @@ namespace CymeLor.Graphic {
                         // a multi-stop blend.
                         if (BrushValues.Length > 3) {
                             Point[] points = StrokePoint.GetAbsolutePoints(StringToPoints(BrushValues[BrushValues.Length - 1]), painter);
-                            Color[] colors;
                             if (BrushValues.Length > 4) {
-                                colors = new Color[BrushValues.Length - 2];
+                                Color[] colors = new Color[BrushValues.Length - 2];
                                 for(int i = 0; i < colors.Length; i++){
                                     colors[i] = ColorTranslator.FromHtml(BrushValues[i + 1]);
                                 }
@@ -134,11 +130,11 @@ namespace CymeLor.Graphic {
                                 blendBrush.InterpolationColors = CreateBlend(colors);
                                 brush = blendBrush;
                             } else if (points.Length > 1) {
-                                colors = new Color[]{
+                                brush = new LinearGradientBrush(
+                                    points[0],
+                                    points[1],
                                     ColorTranslator.FromHtml(BrushValues[1]),
-                                    ColorTranslator.FromHtml(BrushValues[2])
-                                };
-                                brush = new LinearGradientBrush(points[0], points[1], colors[0], colors[1]);
+                                    ColorTranslator.FromHtml(BrushValues[2]));
                             }
                         }
                         break;
@@ -278,8 +274,7 @@ namespace CymeLor.Graphic {
                 case "Path": stroke = new PathStroke(strokeValues); break;
                 case "Text": stroke = new TextStroke(strokeValues); break;
                 default:
-                    object[] param = new object[]{ strokeValues };
-                    stroke = (PaintStroke)SaveTools.CreateInstanceWithoutNamespace(strokeValues[0] + "Stroke", param);
+                    stroke = (PaintStroke)SaveTools.CreateInstanceWithoutNamespace(strokeValues[0] + "Stroke", new object[]{ strokeValues });
                     break;
             }
             return stroke;
@@ -427,8 +422,8 @@ namespace CymeLor.Graphic {
         /// </summary>
         private void PrepareGraphics(Graphics g, Painter painter) {
             _savedTransform = g.Transform;
-            if (_antiAlias) g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.AntiAlias;
-            else g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.None;
+            if (_antiAlias) g.SmoothingMode = SmoothingMode.AntiAlias;
+            else g.SmoothingMode = SmoothingMode.None;
             // Graphics.Transform returns a copy, so it has to be assigned back for the rotation to
             // take effect.
             Matrix m = g.Transform;
@@ -539,7 +534,7 @@ namespace CymeLor.Graphic {
             GraphicsPath piece;
             for(int i = 0; i < _strokes.Count; i++){
                 PathInfo current = _strokes[i];
-                switch (_strokes[i].PathType) {
+                switch (current.PathType) {
                     case 1: piece = PathCreator.CreateArcPath(painter, current.Points, current.FloatInfo1, current.FloatInfo2); break;
                     case 2: piece = PathCreator.CreateEllipsePath(painter, current.Points); break;
                     case 3: piece = PathCreator.CreatePolygonPath(painter, current.Points); break;

@@ -76,8 +76,7 @@ namespace CymeLor.Graphic
         {
             foreach (PaintStroke s in this._strokes)
             {
-                PaintStroke s2 = s;
-                s2.Dispose();
+                s.Dispose();
             }
             _strokes.Clear();
             if (text != null)

@@ -180,7 +180,7 @@ namespace CymeLor.Graphic
             public static System.Drawing.Icon GetToolboxIcon(System.Type graphicItemType)
             {
                 System.Reflection.Assembly asm = graphicItemType.Assembly;
-                System.IO.Stream stream = asm.GetManifestResourceStream(asm.GetName().Name + "." + "ToolboxIcons." + graphicItemType.Name + ".ico");
+                System.IO.Stream stream = asm.GetManifestResourceStream(asm.GetName().Name + ".ToolboxIcons." + graphicItemType.Name + ".ico");
                 System.Drawing.Icon icon;
                 if (stream != null)
                     icon = new Icon(stream);
