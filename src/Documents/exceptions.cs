@@ -17,17 +17,17 @@ namespace CymeLor.Documents
 
         public static ArgumentException A0_CannotBeNull(string a0)
         {
-            return new ArgumentException( string.Format( "'{0}' cannot be null.", a0 ) );
+            return new ArgumentException( string.Format( ExceptionStrings.A0_CannotBeNull, a0 ) );
         }
 
         public static NotSupportedException PropertyIsReadOnly()
         {
-            return new NotSupportedException( string.Format( "The property is read only." ) );
+            return new NotSupportedException( ExceptionStrings.PropertyIsReadOnly );
         }
 
         public static Exception GroupDoesNotBelongsToThisDocument(Type raisedExceptionType)
         {
-            return GetNewException( raisedExceptionType, string.Format( "'group' does not belongs to this document." ) );
+            return GetNewException( raisedExceptionType, ExceptionStrings.GroupDoesNotBelongsToThisDocument );
         }
 
         /// <summary>
@@ -36,17 +36,17 @@ namespace CymeLor.Documents
         /// </summary>
         public static Exception A0_DoesNotBelongsToThis_A1(string a0, string a1, Type raisedExceptionType)
         {
-            return GetNewException( raisedExceptionType, string.Format( "'{0}' does not belongs to this {1}.", a0, a1 ) );
+            return GetNewException( raisedExceptionType, string.Format( ExceptionStrings.A0_DoesNotBelongsToThis_A1, a0, a1 ) );
         }
 
         public static InvalidOperationException A0_IsAlreadyAssignedToAnother_A1(string a0, string a1)
         {
-            return new InvalidOperationException( string.Format( "'{0}' is already assigned to another {1}.", a0, a1 ) );
+            return new InvalidOperationException( string.Format( ExceptionStrings.A0_IsAlreadyAssignedToAnother_A1, a0, a1 ) );
         }
 
         public static ArgumentException CannotLoad_A0(string a0, Exception innerException)
         {
-            return new System.ArgumentException( string.Format( "Cannot load '{0}'.", a0 ), innerException );
+            return new ArgumentException( string.Format( ExceptionStrings.CannotLoad_A0, a0 ), innerException );
         }
 
         // Strings

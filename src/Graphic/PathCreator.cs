@@ -162,8 +162,7 @@ namespace CymeLor.Graphic {
 
                         float emSize = fontSize.ToAbsolute(painter);
                         StringFormat strFormat = new StringFormat();
-                        // Style 0 is the regular font style.
-                        path.AddString(text, fontFamily, 0, emSize, layoutRect, strFormat);
+                        path.AddString(text, fontFamily, (int)FontStyle.Regular, emSize, layoutRect, strFormat);
                         strFormat.Dispose();
                     }
                 }
