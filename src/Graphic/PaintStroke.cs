@@ -84,10 +84,10 @@ namespace CymeLor.Graphic {
             if (colors.Length == 1) colors = new Color[] { colors[0], colors[0] };
             float[] pos = new float[colors.Length];
 
-            int newLast = pos.Length - 1;
-            pos[newLast] = 1f;
-            for (int i = 1; i < newLast; i++) {
-                pos[i] = (1f / newLast) * i;
+            int last = pos.Length - 1;
+            pos[last] = 1f;
+            for (int i = 1; i < last; i++) {
+                pos[i] = (1f / last) * i;
             }
 
             ColorBlend blend = new ColorBlend();

@@ -85,15 +85,15 @@ namespace CymeLor.Graphic
                 char[] lineFeeds = new char[] { '\n', '\r' };
                 CymeLor.Documents.Parser p = new CymeLor.Documents.Parser(text);
                 ItemProps.Clear();
-                // Each "item." line must contain a colon; ls[0] is the name and ls[1] the value.
+                // Each "item." line must contain a colon, with the name before it and the value after.
                 while (p.FollowingText.IndexOf("item.") >= 0)
                 {
                     p.SkipNext("item.");
                     p.SkipBlanks();
-                    string[] ls = p.GetStringsUntil(lineFeeds, ":");
+                    string[] nameAndValue = p.GetStringsUntil(lineFeeds, ":");
                     StrokeProperty sp = new StrokeProperty();
-                    sp.Name = ls[0];
-                    sp.Value = ls[1];
+                    sp.Name = nameAndValue[0];
+                    sp.Value = nameAndValue[1];
                     this.ItemProps.Add(sp);
                 }
                 int paintStrokeLength;
